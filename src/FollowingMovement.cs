@@ -13,12 +13,12 @@ public class FollowingMovement: MonoBehaviour{
 
 	private void Start(){
 		agent = GetComponent<NavMeshAgent>();
-		// Read only in Start, so later changes to followDistance do not reach the agent.
 		agent.stoppingDistance = followDistance;
 	}
 
 	private void Update(){
 		agent.destination = groupCenter.position;
+		agent.stoppingDistance = followDistance;
 	}
 
 }

@@ -76,6 +76,7 @@ public class GameManager: MonoBehaviour{
 		if(groups.Count!=1 || groups[selectedGroupIndex].minions.Count!=1){
 			groups[selectedGroupIndex].minions.RemoveAt(0);
 			Destroy(selectedMinion);
+			creatureCount--;
 		}
 
 		if(groups[selectedGroupIndex].minions.Count==0){

@@ -64,7 +64,7 @@ public class Shooting : MonoBehaviour
     void Update()
     {
         // Shooting related code
-        if (isShooting && Time.time - shootingTime >= shootingInterval)
+        if (isShooting && Time.time - shootingTime >= GetShootingInterval())
         {
             SpawnProjectile();
             shootingTime = Time.time;
@@ -91,7 +91,7 @@ public class Shooting : MonoBehaviour
 
         GameObject projectile = Instantiate(projectilePrefab, projectileSpawnTransform.position, this.transform.rotation);
 
-        projectile.GetComponent<Projectile>().Set(team, projectileSpeed, projectileDamage, travelDistance, projectileEffect);
+        projectile.GetComponent<Projectile>().Set(team, projectileSpeed, GetProjectileDamage(), travelDistance, projectileEffect);
         // Aims from the spawn point to the target and scales to projectileSpeed, so speed does not
         // depend on distance.
         projectile.GetComponent<Rigidbody>().velocity = (shootingTarget.position - projectileSpawnTransform.position).normalized * projectileSpeed;
