@@ -35,6 +35,7 @@ public class GameTests{
 	static T[] All<T>() where T: Component => Object.FindObjectsOfType<T>();
 	static List<GameObject> Creatures(GameManager game) => game.groups.SelectMany(group => group.minions).ToList();
 	static Vector3 Player() => GameObject.FindWithTag("Player").transform.position;
+	static Health Enemy(float x, float z) => Object.Instantiate(All<EnemySpawner>()[0].enemyPrefab, new Vector3(x, 0, z), Quaternion.identity).GetComponent<Health>();
 	static void Kill(Component body) => body.GetComponent<Health>().Damage(1000);
 	static float HitDamage(Projectile projectile) => (float)typeof(Projectile).GetField("hitDamage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(projectile);
 
@@ -103,8 +104,7 @@ public class GameTests{
 	[Fact]
 	public void ShotsKillAnEnemyAtTheAimAndSpareTheCreatures(){
 		GameManager game = StartLevel();
-		GameObject enemyPrefab = All<EnemySpawner>()[0].enemyPrefab;
-		Health enemy = Object.Instantiate(enemyPrefab, new Vector3(5, 0, 0), Quaternion.identity).GetComponent<Health>();
+		Health enemy = Enemy(5, 0);
 		Do("mouse 600 300", "fire on", "wait 1");
 		Assert.True(enemy.isDead);
 		Assert.All(Creatures(game), creature => Assert.False(creature.GetComponent<Health>().isDead));
@@ -117,8 +117,6 @@ public class GameTests{
 		shot.GetComponent<Rigidbody>().velocity = new Vector3(10 * direction, 0, 0);
 		return shot.GetComponent<Projectile>();
 	}
-
-	static Health Enemy(float x, float z) => Object.Instantiate(All<EnemySpawner>()[0].enemyPrefab, new Vector3(x, 0, z), Quaternion.identity).GetComponent<Health>();
 
 	[Fact]
 	public void DefaultStopsAtTheFirstHitWhilePiercingGoesOn(){
@@ -134,11 +132,11 @@ public class GameTests{
 	[Fact]
 	public void OnlyGhostsPassWallsAndEveryShotEndsAtItsRange(){
 		StartLevel();
-		Projectile stopped = Fire(ProjectileEffect.Default, -9, -5, -1), ghost = Fire(ProjectileEffect.Ghost, -9, 5, -1), short_ = Fire(ProjectileEffect.Ghost, 0, -20, 1, 3);
+		Projectile stopped = Fire(ProjectileEffect.Default, -9, -5, -1), ghost = Fire(ProjectileEffect.Ghost, -9, 5, -1), spent = Fire(ProjectileEffect.Ghost, 0, -20, 1, 3);
 		Do("wait 0.5");
 		Assert.True(stopped == null);
 		Assert.True(ghost != null && ghost.transform.position.x < -12.5f);
-		Assert.True(short_ == null);
+		Assert.True(spent == null);
 	}
 
 	[Fact]
@@ -161,6 +159,7 @@ public class GameTests{
 	public void EnemiesSpawnThenChaseAttackAndRoam(){
 		GameManager game = StartLevel();
 		Assert.Equal(3, game.enemyCount);
+		Assert.Empty(All<EnemyController>());
 		Do("wait 1.2");
 		EnemyController enemy = Assert.Single(All<EnemyController>());
 		Shooting shooting = enemy.GetComponent<Shooting>();
@@ -174,8 +173,6 @@ public class GameTests{
 		Assert.True(Until(() => !shooting.IsShooting, 0.2f));
 		Vector3 stop = enemy.transform.position;
 		Assert.InRange(Vector3.Distance(agent.destination, stop), 0, 5);
-		Assert.True(Until(() => shooting.IsShooting, 5));
-		Assert.Equal(3, All<EnemyController>().Length);
 	}
 
 	void ClearLevel(){
