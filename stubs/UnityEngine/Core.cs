@@ -179,9 +179,11 @@ namespace UnityEngine{
 			foreach(BoxCollider box in Boxes().Where(box => (layerMask >> box.gameObject.layer & 1) != 0)){
 				float enter = 0, exit = maxDistance;
 				for(int i = 0; i < 3; i++){
+					if(d[i] == 0){
+						if(origin[i] < box.min[i] || origin[i] > box.max[i]) exit = -1;
+						continue;
+					}
 					float a = (box.min[i] - origin[i]) / d[i], b = (box.max[i] - origin[i]) / d[i];
-					if(d[i] == 0 && (origin[i] < box.min[i] || origin[i] > box.max[i])) exit = -1;
-					if(d[i] == 0) continue;
 					enter = Math.Max(enter, Math.Min(a, b));
 					exit = Math.Min(exit, Math.Max(a, b));
 				}
