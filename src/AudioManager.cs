@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene-wide singleton; the last instance to run Awake wins, and it persists across scene loads
-/// because of DontDestroyOnLoad.
+/// Scene-wide singleton; the last instance to run Awake wins and destroys the one before it, and it
+/// persists across scene loads because of DontDestroyOnLoad.
 /// </summary>
 public class AudioManager: MonoBehaviour{
 	private static AudioManager instance;
@@ -14,6 +14,9 @@ public class AudioManager: MonoBehaviour{
 	public AudioSource musicSource;
 
 	private void Awake(){
+		if(instance != null){
+			Destroy(instance.gameObject);
+		}
 		instance = this;
 		DontDestroyOnLoad(gameObject);
 

@@ -57,7 +57,7 @@ public class GameManager: MonoBehaviour{
 			selectedGroupIndex = (1+selectedGroupIndex)%groups.Count;
 			SelectGroup();
 		}
-		if(Input.GetKeyDown(KeyCode.Space) && energy >= cocoonEnergy){
+		if(Input.GetKeyDown(KeyCode.Space) && energy >= cocoonEnergy && groups[selectedGroupIndex].minions.Count > 0){
 			SpawnCocoon();
 			// Deduct after spawning, with the check on the line above ensuring energy never goes
 			// below zero.
@@ -90,6 +90,16 @@ public class GameManager: MonoBehaviour{
 	public void RemoveCreature(GameObject creature){
 		foreach(Group group in groups){
 			group.minions.Remove(creature);
+		}
+		// A group left empty is removed as in SpawnCocoon; the last group stays for a pending cocoon.
+		int emptyIndex = groups.FindIndex(group => group.minions.Count == 0);
+		if(emptyIndex >= 0 && groups.Count > 1){
+			groups.RemoveAt(emptyIndex);
+			if(emptyIndex < selectedGroupIndex){
+				selectedGroupIndex--;
+			}
+			selectedGroupIndex %= groups.Count;
+			SelectGroup();
 		}
 	}
 

@@ -87,14 +87,14 @@ public class Shooting : MonoBehaviour
 
     private void SpawnProjectile()
     {
-        shootingTarget.position += Vector3.up * shootingHeight;
+        Vector3 targetPosition = shootingTarget.position + Vector3.up * shootingHeight;
 
         GameObject projectile = Instantiate(projectilePrefab, projectileSpawnTransform.position, this.transform.rotation);
 
         projectile.GetComponent<Projectile>().Set(team, projectileSpeed, GetProjectileDamage(), travelDistance, projectileEffect);
         // Aims from the spawn point to the target and scales to projectileSpeed, so speed does not
         // depend on distance.
-        projectile.GetComponent<Rigidbody>().velocity = (shootingTarget.position - projectileSpawnTransform.position).normalized * projectileSpeed;
+        projectile.GetComponent<Rigidbody>().velocity = (targetPosition - projectileSpawnTransform.position).normalized * projectileSpeed;
     }
 
     public float GetShootingInterval()

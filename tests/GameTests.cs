@@ -292,6 +292,19 @@ public class GameTests{
 	}
 
 	[Fact]
+	public void AGroupWhoseCreaturesAllDieIsRemovedAndSpaceUsesTheNext(){
+		GameManager.energySave = 10;
+		GameManager game = StartLevel();
+		Do("key Space", "wait 10.1", "key Tab");
+		game.groups[1].minions.ToList().ForEach(creature => Kill(creature.transform));
+		Assert.Single(game.groups);
+		Assert.Equal(0, game.selectedGroupIndex);
+		Do("key Space");
+		Assert.Single(All<Cocoon>());
+		Assert.Equal(4, game.energy);
+	}
+
+	[Fact]
 	public void ACocoonHatchesANewGroupWithANewPowerupUnlessKilled(){
 		GameManager.energySave = 10;
 		GameManager game = StartLevel();
@@ -339,5 +352,8 @@ public class GameTests{
 		Do("key Space");
 		Assert.EndsWith("sounds=CocoonSpawn", Do("wait 0.02"));
 		Assert.False(audio.effectsSource.loop);
+		foreach(Health body in All<Health>().Where(body => body.Team == 0)) Kill(body);
+		Do("wait 0.04");
+		Assert.Same(AudioManager.Get(), Assert.Single(All<AudioManager>()));
 	}
 }
