@@ -50,8 +50,7 @@ public class CreatureDeath: MonoBehaviour{
 		if(GameManager.Get().creatureCount == 0){
 			GameManager.Get().energy = 0;
 			SceneManager.LoadScene("GameOverScreen");
-		}
-		if(GameManager.Get().enemyCount <= 0){
+		}else if(GameManager.Get().enemyCount <= 0){
 			GameManager.Get().LoadNextLevel();;
 		}
 		Destroy(gameObject, destructionDelay);

@@ -33,9 +33,8 @@ public class ExplosionPrefab: MonoBehaviour{
 	private IEnumerator Explode(){
 		yield return new WaitForSeconds(damageDelay);
 		Collider[] colliders = Physics.OverlapSphere(transform.position, explosionRadius);
-		// Each collider is counted separately, so a Health with several colliders in range is
-		// damaged several times.
-		foreach(Health health in colliders.Where((Collider collider)=>collider.TryGetComponent(out Health enemyHealth) && enemyHealth.Team != team).Select((Collider collider)=>collider.GetComponent<Health>()).ToList()){
+		// Distinct, so a Health with several colliders in range is damaged once.
+		foreach(Health health in colliders.Where((Collider collider)=>collider.TryGetComponent(out Health enemyHealth) && enemyHealth.Team != team).Select((Collider collider)=>collider.GetComponent<Health>()).Distinct().ToList()){
 			health.Damage(explosionDamage);
 		}
 	}

@@ -33,8 +33,8 @@ public class GameHUD: MonoBehaviour{
 	public void ShowPowerup(Powerup powerup){
 		powerUpImage.sprite = powerup.icon;
 		powerUpImage.gameObject.SetActive(true);
-		// Overlapping calls each start their own timer, so an earlier timer can hide a newer icon
-		// early.
+		// A newer icon stops the earlier timer, so each icon shows for its full 5 seconds.
+		StopAllCoroutines();
 		StartCoroutine(HidePowerup());
 	}
 

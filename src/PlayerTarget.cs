@@ -31,9 +31,7 @@ public class PlayerTarget: MonoBehaviour{
 		// found. Off ground, shooting stops.
 		if (Physics.Raycast(target.position + Vector3.up * 10, Vector3.down, out hit, 20f, groundLayer)){
 			float groundY = hit.point.y;
-			// Adds groundY rather than setting it, which is correct only when target.y was zero
-			// before.
-			target.position += Vector3.up * groundY;
+			target.position = new Vector3(target.position.x, groundY, target.position.z);
 			isShooting = Input.GetMouseButton(0);
 			return;
 		}

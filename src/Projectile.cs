@@ -21,6 +21,7 @@ public class Projectile: MonoBehaviour{
 	private List<Health> enemiesHit = new List<Health>();
 	private int team;
 	private ProjectileEffect projectileEffect;
+	private bool spent = false;
 
 	/// <summary>
 	/// Must be called right after Instantiate. Unset speed and range stay zero, and a zero
@@ -46,8 +47,9 @@ public class Projectile: MonoBehaviour{
 	}
 
 	private void OnTriggerEnter(Collider other){
-		// enemiesHit stops a piercing shot from damaging the same target twice.
-		if(other.transform.TryGetComponent(out Health enemyHealth) && enemyHealth.Team != team && !enemiesHit.Contains(enemyHealth)){
+		// enemiesHit stops a piercing shot from damaging the same target twice, and a spent shot
+		// hits nothing more before its deferred Destroy.
+		if(!spent && other.transform.TryGetComponent(out Health enemyHealth) && enemyHealth.Team != team && !enemiesHit.Contains(enemyHealth)){
 			OnHit(enemyHealth);
 		}else if(other.tag.Equals("Wall") || other.tag.Equals("Ground")){
 			OnWallHit();
@@ -69,6 +71,10 @@ public class Projectile: MonoBehaviour{
 	}
 
 	private void DestroyOnHit(){
+		if(spent){
+			return;
+		}
+		spent = true;
 		// Destroy is deferred to end of frame, so the code below still reads a valid position.
 		Destroy(gameObject);
 		if(hitVisualPrefab != null){
