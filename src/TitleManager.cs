@@ -5,7 +5,7 @@ using System.Collections;
 
 public class TitleManager : MonoBehaviour
 {
-    private int CurrentScene;
+    private int nextSceneIndex;
 
     public GameObject CreditsPage;
 
@@ -13,7 +13,7 @@ public class TitleManager : MonoBehaviour
     private void Awake()
     {     
         // Build index of the scene after the active one, so a title scene at index 0 gives 1.
-        CurrentScene = SceneManager.GetActiveScene().buildIndex +1;
+        nextSceneIndex = SceneManager.GetActiveScene().buildIndex +1;
     }
 
     public void StartGame()
