@@ -51,7 +51,7 @@ public class CreatureDeath: MonoBehaviour{
 			GameManager.Get().energy = 0;
 			SceneManager.LoadScene("GameOverScreen");
 		}else if(GameManager.Get().enemyCount <= 0){
-			GameManager.Get().LoadNextLevel();;
+			GameManager.Get().LoadNextLevel();
 		}
 		Destroy(gameObject, destructionDelay);
 	}
